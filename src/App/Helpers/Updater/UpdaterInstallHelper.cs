@@ -1,0 +1,21 @@
+namespace App.Helpers.Updater
+{
+    public static class UpdaterInstallHelper
+    {
+        public static string PluginServiceName => $"{"Resto.Front.Api.School"}.PluginService";
+        public static string UpdaterServiceName => $"{"Resto.Front.Api.School"}.UpdaterService";
+
+
+        public static void InstallAndRunPluginUpdater()
+        {
+            CmdHelper.RunInstallService(UpdaterPathHelper.PluginUpdaterExePath);
+            CmdHelper.Run(@"Sc start " + PluginServiceName);
+        }
+
+        public static void InstallAndRunUpdater()
+        {
+            CmdHelper.RunInstallService(UpdaterPathHelper.UpdaterExePath);
+            CmdHelper.Run(@"Sc start " + UpdaterServiceName);
+        }
+    }
+}

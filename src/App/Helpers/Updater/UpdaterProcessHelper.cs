@@ -1,0 +1,58 @@
+using Serilog;
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+
+namespace App.Helpers.Updater
+{
+    public static class UpdaterProcessHelper
+    {
+        public static void KillAndDeletePluginUpdaterProcess()
+        {
+            KillAndDeleteProcess(UpdaterPathHelper.PluginUpdaterExePath);
+        }
+        public static void KillAndDeleteUpdaterProcess()
+        {
+            KillAndDeleteProcess(UpdaterPathHelper.UpdaterExePath);
+        }
+        public static void KillAndDeleteProcess(string prcessModulePath)
+        {
+            CmdHelper.RunUninstallService(prcessModulePath);
+
+            Process.GetProcesses()
+                .Where(item => prcessModulePath.Contains(item.ProcessName))
+                .Where(item =>
+                {
+                    try
+                    {
+                        return item.MainModule.FileName == prcessModulePath;
+                    }
+                    catch (Exception ex)
+                    {
+                        Log.Information("Failed to get executable file name for process {Process}: {ErrorMessage}",
+                                        item.ProcessName, ex.Message);
+                        return false;
+                    }
+                })
+                .ToList()
+                .ForEach(item =>
+                {
+                    try
+                    {
+                        item.Kill();
+                    }
+                    catch (Exception ex)
+                    {
+                        Log.Error(ex, "Failed to kill process for executable {Process}: {ErrorMessage}",
+                                  item.MainModule.FileName, ex.Message);
+                    }
+                });
+
+            if (File.Exists(prcessModulePath))
+            {
+                File.Delete(prcessModulePath);
+            }
+        }
+    }
+}
