@@ -4,7 +4,6 @@ using System;
 using UpdaterRestClients;
 using UpdaterRestClients.Clients;
 using UpdaterRestClients.Interfaces;
-using UpdaterRestClients.Models;
 using LazyCache;
 using App.Helpers.Updater;
 
