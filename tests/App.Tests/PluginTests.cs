@@ -5,6 +5,7 @@ using App.Helpers.Updater;
 using System;
 using System.IO;
 using System.IO.Compression;
+using Serilog;
 using Xunit;
 
 namespace App.Tests
@@ -78,6 +79,40 @@ namespace App.Tests
 
             Assert.Equal(TestEnvironment.AssemblyVersion, PluginVersionHelper.GetLoadedVersion());
             Assert.Null(PluginVersionHelper.GetInstalledVersion());
+        }
+
+        [Fact]
+        public void SendsThePluginConfigsToTheLog()
+        {
+            var marker = Guid.NewGuid().ToString("N");
+            var cash = TestEnvironment.Folder("cash-" + marker);
+            TestEnvironment.WriteSettings("/plugins", cash);
+            AppContext.InitializeLogger();
+            PluginPathHelper.SendAllConfigsToSentry();
+
+            Directory.CreateDirectory(PluginPathHelper.PluginConfigsFolderPath);
+            File.WriteAllText(Path.Combine(PluginPathHelper.PluginConfigsFolderPath, "first.json"), $"{{\"first\":\"{marker}\"}}");
+            File.WriteAllText(Path.Combine(PluginPathHelper.PluginConfigsFolderPath, "second.xml"), $"<second>{marker}</second>");
+            PluginPathHelper.SendAllConfigsToSentry();
+            Log.CloseAndFlush();
+
+            var log = TestEnvironment.ReadShared(UpdaterPathHelper.CurrentLogFilePath);
+            Assert.Contains($"[WRN] Plugin config first.json: {{\"first\":\"{marker}\"}}", log);
+            Assert.Contains($"[WRN] Plugin config second.xml: <second>{marker}</second>", log);
+        }
+
+        [Fact]
+        public void ClearsReadOnlyFlagsAtEveryLevel()
+        {
+            var root = TestEnvironment.Folder("readonly");
+            var deepFile = Path.Combine(root, "sub", "deeper", "c.dll");
+            Directory.CreateDirectory(Path.GetDirectoryName(deepFile));
+            File.WriteAllText(deepFile, "c");
+            File.SetAttributes(deepFile, FileAttributes.ReadOnly);
+
+            ReadOnlyHelper.ClearReadOnlyDeep(new DirectoryInfo(root));
+
+            Assert.False(File.GetAttributes(deepFile).HasFlag(FileAttributes.ReadOnly));
         }
     }
 }

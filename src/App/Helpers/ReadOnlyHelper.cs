@@ -8,7 +8,7 @@ namespace App.Helpers
         public static void ClearReadOnlyDeep(DirectoryInfo parentDirectory)
         {
             ClearReadOnly(parentDirectory);
-            parentDirectory.GetDirectories().ToList().ForEach(i => { ClearReadOnly(i); });
+            parentDirectory.GetDirectories().ToList().ForEach(i => { ClearReadOnlyDeep(i); });
         }
 
         private static void ClearReadOnly(DirectoryInfo parentDirectory)

@@ -1,5 +1,6 @@
 using App.Helpers.IikoFront;
 using App.Helpers.Updater;
+using Serilog;
 using System;
 using System.IO;
 
@@ -26,6 +27,15 @@ namespace App.Helpers.Plugin
 
         public static void SendAllConfigsToSentry()
         {
+            var configsFolder = PluginConfigsFolderPath;
+            if (string.IsNullOrWhiteSpace(configsFolder) || !Directory.Exists(configsFolder))
+            {
+                return;
+            }
+            foreach (var configPath in Directory.GetFiles(configsFolder))
+            {
+                Log.Warning("Plugin config {ConfigName}: {ConfigContent}", Path.GetFileName(configPath), File.ReadAllText(configPath));
+            }
         }
     }
 }
