@@ -109,7 +109,7 @@ namespace Ninject.Modules
         {
             Bindings.Clear();
             Load();
-            return new List<IBinding>(Bindings);
+            return Bindings;
         }
 
         public void Dispose()

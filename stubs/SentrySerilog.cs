@@ -59,7 +59,8 @@ namespace Serilog
         {
             var options = new SentrySerilogOptions();
             configureOptions(options);
-            return sinkConfiguration.Sink(new SentrySink(options));
+            var minimumLevel = options.MinimumEventLevel < options.MinimumBreadcrumbLevel ? options.MinimumEventLevel : options.MinimumBreadcrumbLevel;
+            return sinkConfiguration.Sink(new SentrySink(options), minimumLevel);
         }
     }
 }

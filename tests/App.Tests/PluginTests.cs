@@ -16,7 +16,6 @@ namespace App.Tests
         [Fact]
         public void DownloadsAPluginVersionsPackage()
         {
-            UpdaterLoadHelper.CreateAllNeedFolders();
             using (var server = new LocalUpdateServer())
             {
                 server.Files["iiko-school/official/plugin/1.2.3.zip"] = new byte[] { 5, 6 };

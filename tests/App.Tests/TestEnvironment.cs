@@ -36,15 +36,10 @@ namespace App.Tests
         }
 
         /// <summary>Writes the settings file and drops the cached settings.</summary>
-        public static void WriteSettings(string json)
-        {
-            File.WriteAllText(ConfigPath, json);
-            AppContext.AppCache.Remove("UpdaterConfig");
-        }
-
         public static void WriteSettings(string pluginsFolder, string cashServerFolder)
         {
-            WriteSettings($"{{\"plugins_folder_path\":\"{pluginsFolder}\",\"cash_server_folder_path\":\"{cashServerFolder}\"}}");
+            File.WriteAllText(ConfigPath, $"{{\"plugins_folder_path\":\"{pluginsFolder}\",\"cash_server_folder_path\":\"{cashServerFolder}\"}}");
+            AppContext.AppCache.Remove("UpdaterConfig");
         }
 
         public static string ReadShared(string path)

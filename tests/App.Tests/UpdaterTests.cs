@@ -92,7 +92,6 @@ namespace App.Tests
         [Fact]
         public void ReadsTheInstalledUpdaterVersions()
         {
-            UpdaterLoadHelper.CreateAllNeedFolders();
             File.Copy(TestEnvironment.AssemblyPath, UpdaterPathHelper.UpdaterExePath, true);
             File.Delete(UpdaterPathHelper.PluginUpdaterExePath);
 

@@ -28,7 +28,7 @@ namespace App.Helpers.Plugin
         public static void SendAllConfigsToSentry()
         {
             var configsFolder = PluginConfigsFolderPath;
-            if (string.IsNullOrWhiteSpace(configsFolder) || !Directory.Exists(configsFolder))
+            if (!Directory.Exists(configsFolder))
             {
                 return;
             }
