@@ -84,7 +84,7 @@ namespace App.Tests
             {
                 UpdaterProcessHelper.KillAndDeleteUpdaterProcess();
 
-                Assert.True(service.WaitForExit(5000));
+                Assert.True(service.HasExited);
                 Assert.False(File.Exists(UpdaterPathHelper.UpdaterExePath));
                 Assert.EndsWith($"\"{UpdaterPathHelper.UpdaterExePath}\" /uninstall", File.ReadAllText(log).Trim());
             }

@@ -28,6 +28,8 @@ namespace App.Helpers
                 WindowStyle = ProcessWindowStyle.Hidden,
             }))
             {
+                process.BeginOutputReadLine();
+                process.BeginErrorReadLine();
                 process.StandardInput.WriteLine(command);
                 process.StandardInput.WriteLine(ExitCommand);
                 process.WaitForExit(120000);

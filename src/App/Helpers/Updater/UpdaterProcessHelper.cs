@@ -41,6 +41,7 @@ namespace App.Helpers.Updater
                     try
                     {
                         item.Kill();
+                        item.WaitForExit();
                     }
                     catch (Exception ex)
                     {
