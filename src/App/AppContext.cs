@@ -28,11 +28,11 @@ namespace App
             var processName = Process.GetCurrentProcess().ProcessName;
 
             Log.Logger = new LoggerConfiguration()
-                .Enrich.WithProperty("ProjectName", $"{"version_control"}")
-                .Enrich.WithProperty("PluginProjectName", $"{"iiko-school"}")
-                .Enrich.WithProperty("ReleaseVersion", $"{"0.7.21"}")
-                .Enrich.WithProperty("ReleaseType", $"{"official"}")
-                .Enrich.WithProperty("ProcessName", $"{processName}")
+                .Enrich.WithProperty("ProjectName", Consts.ProjectName)
+                .Enrich.WithProperty("PluginProjectName", Consts.PluginProjectName)
+                .Enrich.WithProperty("ReleaseVersion", Consts.ReleaseVersion)
+                .Enrich.WithProperty("ReleaseType", Consts.ReleaseType)
+                .Enrich.WithProperty("ProcessName", processName)
                 .Enrich.WithProperty("MachineToken", TryGetMachineToken())
                 .WriteTo.File(UpdaterPathHelper.CurrentLogFilePath,
                               restrictedToMinimumLevel: LogEventLevel.Verbose,
@@ -46,17 +46,17 @@ namespace App
                     item.SendDefaultPii = true;
                     item.StackTraceMode = Sentry.StackTraceMode.Enhanced;
                     item.MaxBreadcrumbs = 200;
-                    item.Environment = "official";
-                    item.Release = "0.7.21";
+                    item.Environment = Consts.ReleaseType;
+                    item.Release = Consts.ReleaseVersion;
                     item.MinimumBreadcrumbLevel = LogEventLevel.Information;
                     item.MinimumEventLevel = LogEventLevel.Warning;
-                    item.DefaultTags.Add("ProjectName", "version_control");
-                    item.DefaultTags.Add("PluginProjectName", "iiko-school");
-                    item.DefaultTags.Add("PluginFolderName", "Resto.Front.Api.School");
+                    item.DefaultTags.Add("ProjectName", Consts.ProjectName);
+                    item.DefaultTags.Add("PluginProjectName", Consts.PluginProjectName);
+                    item.DefaultTags.Add("PluginFolderName", Consts.PluginFolderName);
                     item.DefaultTags.Add("StandbyUpdateServer", "https://plugin.example/");
                     item.DefaultTags.Add("UpdateServer", "https://plugin.example/");
-                    item.DefaultTags.Add("ReleaseVersion", "0.7.21");
-                    item.DefaultTags.Add("ReleaseType", "official");
+                    item.DefaultTags.Add("ReleaseVersion", Consts.ReleaseVersion);
+                    item.DefaultTags.Add("ReleaseType", Consts.ReleaseType);
                     item.DefaultTags.Add("ProcessName", processName);
                     item.DefaultTags.Add("MachineToken", TryGetMachineToken());
                 })

@@ -26,7 +26,7 @@ namespace App.Helpers
                         var sid = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
                         var account = sid.Translate(typeof(NTAccount)) as NTAccount;
                         var rs = tlsClientRegKey.GetAccessControl();
-                        rs.AddAccessRule(new RegistryAccessRule($@"{account.ToString()}", RegistryRights.ReadKey,
+                        rs.AddAccessRule(new RegistryAccessRule(account.ToString(), RegistryRights.ReadKey,
                                                                 InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit,
                                                                 PropagationFlags.None, AccessControlType.Allow));
                         tlsClientRegKey.SetAccessControl(rs);

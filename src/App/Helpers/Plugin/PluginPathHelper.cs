@@ -8,9 +8,9 @@ namespace App.Helpers.Plugin
 {
     public static class PluginPathHelper
     {
-        public static string PluginFolder => Path.Combine(AppContext.UpdaterConfig.PluginsFolderPath, $"{"Resto.Front.Api.School"}");
-        public static string PluginLoadedFolder => Path.Combine(UpdaterPathHelper.TempFolderPath, $"{"Resto.Front.Api.School"}");
-        public static string TempPluginPackagesZipPath => Path.Combine(UpdaterPathHelper.TempFolderPath, $"plugin.{"Resto.Front.Api.School"}.zip");
+        public static string PluginFolder => Path.Combine(AppContext.UpdaterConfig.PluginsFolderPath, Consts.PluginFolderName);
+        public static string PluginLoadedFolder => Path.Combine(UpdaterPathHelper.TempFolderPath, Consts.PluginFolderName);
+        public static string TempPluginPackagesZipPath => Path.Combine(UpdaterPathHelper.TempFolderPath, $"plugin.{Consts.PluginFolderName}.zip");
         public static string PluginConfigsFolderPath => GetPluginConfigsFolderPath();
 
 
@@ -21,8 +21,7 @@ namespace App.Helpers.Plugin
             {
                 return null;
             }
-            var projectName = $"{"Resto.Front.Api.School"}";
-            return Path.Combine(configsFolder, projectName);
+            return Path.Combine(configsFolder, Consts.PluginFolderName);
         }
 
         public static void SendAllConfigsToSentry()

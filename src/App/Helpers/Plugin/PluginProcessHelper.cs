@@ -86,7 +86,7 @@ namespace App.Helpers.Plugin
                             {
                                 try
                                 {
-                                    return item["CommandLine"].ToString().Contains("Resto.Front.Api.School");
+                                    return item["CommandLine"].ToString().Contains(Consts.PluginFolderName);
                                 }
                                 catch (Exception ex)
                                 {

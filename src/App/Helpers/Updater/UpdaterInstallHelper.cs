@@ -2,8 +2,8 @@ namespace App.Helpers.Updater
 {
     public static class UpdaterInstallHelper
     {
-        public static string PluginServiceName => $"{"Resto.Front.Api.School"}.PluginService";
-        public static string UpdaterServiceName => $"{"Resto.Front.Api.School"}.UpdaterService";
+        public static string PluginServiceName => $"{Consts.PluginFolderName}.PluginService";
+        public static string UpdaterServiceName => $"{Consts.PluginFolderName}.UpdaterService";
 
 
         public static void InstallAndRunPluginUpdater()

@@ -13,7 +13,7 @@ namespace App.Helpers.Updater
         private const string PluginUpdaterServicePackagesZipName = @"PluginUpdaterServicePackages.zip";
 
         private const string RootFolderName = @"VersionControl";
-        private const string ServiceFolderName = "Resto.Front.Api.School";
+        private const string ServiceFolderName = Consts.PluginFolderName;
         private const string LogsFolderName = @"logs";
         private const string TempFolderName = @"temp";
 
