@@ -9,7 +9,7 @@ namespace App.Helpers
         private const string CmdUtilName = @"cmd";
         private const string ExitCommand = @"exit";
         private const string InstallUtilPath = @"Microsoft.NET/Framework/v4.0.30319/InstallUtil.exe";
-        private static string CmdUtil => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Windows), InstallUtilPath);
+        private static string InstallUtil => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Windows), InstallUtilPath);
 
         public static void Run(string command)
         {
@@ -39,12 +39,12 @@ namespace App.Helpers
 
         public static void RunInstallService(string path)
         {
-            Run("\"" + CmdUtil + "\" \"" + path + "\"");
+            Run("\"" + InstallUtil + "\" \"" + path + "\"");
         }
 
         public static void RunUninstallService(string path)
         {
-            Run("\"" + CmdUtil + "\" \"" + path + "\" /uninstall");
+            Run("\"" + InstallUtil + "\" \"" + path + "\" /uninstall");
         }
     }
 }

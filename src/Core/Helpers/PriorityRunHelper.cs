@@ -16,11 +16,11 @@ namespace Core.Helpers
             {
                 using (RegistryKey masterRegKey = Registry.LocalMachine)
                 {
-                    using (RegistryKey tlsClientRegKey = masterRegKey.CreateSubKey($@"{ServicesFolderRegPath}\{serviceName}"))
+                    using (RegistryKey serviceRegKey = masterRegKey.CreateSubKey($@"{ServicesFolderRegPath}\{serviceName}"))
                     {
-                        tlsClientRegKey.SetValue(GroupRegKey, EventLogRegValue, RegistryValueKind.String);
+                        serviceRegKey.SetValue(GroupRegKey, EventLogRegValue, RegistryValueKind.String);
 
-                        tlsClientRegKey.Flush();
+                        serviceRegKey.Flush();
                     }
                     masterRegKey.Flush();
                 }

@@ -10,9 +10,9 @@ namespace App.DependencyInjection.Controllers
 
         private readonly NinjectModule Module;
 
-        public NinjectController(NinjectModule modul)
+        public NinjectController(NinjectModule module)
         {
-            Module = modul;
+            Module = module;
             ResetModule();
         }
 

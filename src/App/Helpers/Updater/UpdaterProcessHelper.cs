@@ -16,17 +16,17 @@ namespace App.Helpers.Updater
         {
             KillAndDeleteProcess(UpdaterPathHelper.UpdaterExePath);
         }
-        public static void KillAndDeleteProcess(string prcessModulePath)
+        public static void KillAndDeleteProcess(string processModulePath)
         {
-            CmdHelper.RunUninstallService(prcessModulePath);
+            CmdHelper.RunUninstallService(processModulePath);
 
             Process.GetProcesses()
-                .Where(item => prcessModulePath.Contains(item.ProcessName))
+                .Where(item => processModulePath.Contains(item.ProcessName))
                 .Where(item =>
                 {
                     try
                     {
-                        return item.MainModule.FileName == prcessModulePath;
+                        return item.MainModule.FileName == processModulePath;
                     }
                     catch (Exception ex)
                     {
@@ -50,9 +50,9 @@ namespace App.Helpers.Updater
                     }
                 });
 
-            if (File.Exists(prcessModulePath))
+            if (File.Exists(processModulePath))
             {
-                File.Delete(prcessModulePath);
+                File.Delete(processModulePath);
             }
         }
     }
