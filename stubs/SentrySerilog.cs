@@ -1,7 +1,6 @@
 // Stand-in for Sentry.Serilog (not served by NuGet here); it hands on to the served Sentry SDK.
 // The sink initialises the SDK with its options; an event at or above MinimumEventLevel is
 // captured as a Sentry event, one at or above MinimumBreadcrumbLevel becomes a breadcrumb.
-using Sentry;
 using Sentry.Serilog;
 using Serilog.Configuration;
 using Serilog.Core;

@@ -1,4 +1,3 @@
-using App.Models;
 using System.IO;
 
 namespace App.Helpers.Plugin

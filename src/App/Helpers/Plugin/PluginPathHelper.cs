@@ -1,7 +1,6 @@
 using App.Helpers.IikoFront;
 using App.Helpers.Updater;
 using Serilog;
-using System;
 using System.IO;
 
 namespace App.Helpers.Plugin
